@@ -44,6 +44,75 @@ namespace SheetsConnect
         }
 
         /// <summary>
+        /// Runs only on a button press, so each press uploads at most once.
+        /// </summary>
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            if (!IsTriggered) return;
+
+            string token = "";
+            System.Drawing.Bitmap bitmap = null;
+            string filePath = "";
+            string url = "";
+            DA.GetData(0, ref token);
+            DA.GetData(1, ref bitmap);
+            DA.GetData(2, ref filePath);
+            DA.GetData(3, ref url);
+
+            if (!string.IsNullOrWhiteSpace(url))
+            {
+                DA.SetData(0, url);
+                return;
+            }
+
+            byte[] bytes;
+            string fileName;
+            try
+            {
+                if (bitmap != null)
+                {
+                    using (var ms = new MemoryStream())
+                    {
+                        bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                        bytes = ms.ToArray();
+                    }
+                    fileName = "image.png";
+                }
+                else if (!string.IsNullOrWhiteSpace(filePath))
+                {
+                    bytes = File.ReadAllBytes(filePath);
+                    fileName = Path.GetFileName(filePath);
+                }
+                else
+                {
+                    AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "No URL, Bitmap or File Path given.");
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not read the image: " + ex.Message);
+                return;
+            }
+
+            if (string.IsNullOrWhiteSpace(token))
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Token is empty.");
+                return;
+            }
+
+            var client = new SheetsConnectClient(token);
+            var (ok, imageUrl, error) = client.UploadImageAndGetUrlAsync(bytes, fileName, MimeTypeFor(fileName))
+                .GetAwaiter().GetResult();
+            if (!ok)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, error);
+                return;
+            }
+            DA.SetData(0, imageUrl);
+        }
+
+        /// <summary>
         /// Picks an upload content type from the file extension, case-insensitively; anything other
         /// than .jpg, .jpeg or .gif, including a name with no extension, is sent as image/png.
         /// </summary>
