@@ -16,17 +16,22 @@ namespace SheetsConnect
     {
         private readonly HttpClient _http;
         private readonly string _token;
-        private const string DriveFilesUrl = "https://www.googleapis.com/drive/v3/files";
-        private const string DriveUploadUrl = "https://www.googleapis.com/upload/drive/v3/files";
+        private readonly string DriveFilesUrl;
+        private readonly string DriveUploadUrl;
 
         public SheetsConnectClient(string token)
         {
             // A null token becomes an empty string so the Bearer header can still be built; the
             // service then rejects the call.
             _token = (token ?? "").Trim();
+            // SHEETS_CONNECT_API_ROOT (e.g. "http://127.0.0.1:8085/"), when set, serves both the
+            // Sheets and the Drive paths; unset, Google's hosts are used.
+            string apiRoot = Environment.GetEnvironmentVariable("SHEETS_CONNECT_API_ROOT");
+            DriveFilesUrl = (apiRoot ?? "https://www.googleapis.com/") + "drive/v3/files";
+            DriveUploadUrl = (apiRoot ?? "https://www.googleapis.com/") + "upload/drive/v3/files";
             // Relative paths resolve against the Sheets host; Drive calls pass absolute URLs,
             // which override this base.
-            _http = new HttpClient { BaseAddress = new Uri("https://sheets.googleapis.com/") };
+            _http = new HttpClient { BaseAddress = new Uri(apiRoot ?? "https://sheets.googleapis.com/") };
         }
 
         /// <summary>
