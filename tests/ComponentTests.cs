@@ -78,10 +78,10 @@ namespace SheetsConnect.Tests
         [Fact]
         public void AddRowsOrColumnsInsertsPerIndexPairOrAppendsOnce()
         {
-            var insert = Host.Run(new InsertAppendDimensionComponent(), ("DM", "COLUMNS"), ("SI", new[] { 2, 5 }), ("EI", new[] { 4 }));
+            var insert = Host.Run(new InsertAppendDimensionComponent(), ("DM", "COLUMNS"), ("SI", new[] { 2, 5 }), ("EI", new[] { 4, 7 }));
             var ranges = Host.Out(insert, "RQ").Select(j => JObject.Parse(j)["insertDimension"]["range"]).ToList();
             Assert.Equal(new[] { 2, 5 }, ranges.Select(r => (int)r["startIndex"]));
-            Assert.Equal(new[] { 4, 4 }, ranges.Select(r => (int)r["endIndex"]));
+            Assert.Equal(new[] { 4, 7 }, ranges.Select(r => (int)r["endIndex"]));
             Assert.Equal("COLUMNS", (string)ranges[1]["dimension"]);
 
             var append = Host.Run(new InsertAppendDimensionComponent(), ("App", true), ("LN", 3));
