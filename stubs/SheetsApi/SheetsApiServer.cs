@@ -87,6 +87,11 @@ namespace SheetsApi
                 code = 400;
                 answer = Error(400, "INVALID_ARGUMENT", "Invalid JSON payload received. " + ex.Message);
             }
+            catch (Exception ex)
+            {
+                code = 500;
+                answer = Error(500, "INTERNAL", ex.Message);
+            }
             byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.Indented));
             context.Response.StatusCode = code;
             context.Response.ContentType = "application/json; charset=UTF-8";
@@ -180,7 +185,7 @@ namespace SheetsApi
                         throw ApiException.BadRequest("Must specify exactly one kind of request.");
                     replies.Add(Requests.Apply(copy, kind.Name, (JObject)kind.Value));
                 }
-                catch (ApiException ex) when (ex.Code == 400)
+                catch (Exception ex) when (!(ex is ApiException api) || api.Code == 400)
                 {
                     throw ApiException.BadRequest("Invalid requests[" + i + "]" + (kind == null ? "" : "." + kind.Name) + ": " + ex.Message);
                 }
