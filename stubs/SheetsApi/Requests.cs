@@ -32,15 +32,11 @@ namespace SheetsApi
                 {
                     var properties = Required<JObject>(body, "properties");
                     Sheet sheet = book.SheetById(Int(properties, "sheetId"));
-                    string title = (string)properties["title"];
-                    if (title != null && book.Sheets.Any(s => s != sheet && s.Title == title))
-                        throw ApiException.BadRequest("A sheet with the name \"" + title + "\" already exists. Please enter another name.");
+                    book.Sheets.Remove(sheet);
+                    EnsureFree(book, null, (string)properties["title"]);
                     FieldMask.Apply(sheet.Properties, properties, (string)body["fields"]);
                     sheet.Properties["sheetId"] = sheet.Id;
-                    int index = (int?)sheet.Properties["index"] ?? 0;
-                    book.Sheets.Remove(sheet);
-                    book.Sheets.Insert(Math.Max(0, Math.Min(index, book.Sheets.Count)), sheet);
-                    book.Reindex();
+                    Place(book, sheet, (int?)sheet.Properties["index"] ?? 0);
                     return new JObject();
                 }
                 case "updateSpreadsheetProperties":
@@ -85,12 +81,9 @@ namespace SheetsApi
                         throw ApiException.BadRequest("destinationIndex must be outside the source range and within the grid.");
                     // The destination counts in the grid before the move.
                     int at = destination > start ? destination - (end - start) : destination;
-                    if (rows) Move(sheet.Cells, sheet.RowMeta, start, end, at);
-                    else
-                    {
-                        foreach (var row in sheet.Cells) Move(row, null, start, end, at);
-                        Move(sheet.ColumnMeta, null, start, end, at);
-                    }
+                    if (rows) Move(sheet.Cells, start, end, at);
+                    else foreach (var row in sheet.Cells) Move(row, start, end, at);
+                    Move(rows ? sheet.RowMeta : sheet.ColumnMeta, start, end, at);
                     return new JObject();
                 }
                 case "updateDimensionProperties":
@@ -249,22 +242,17 @@ namespace SheetsApi
         {
             var properties = (JObject)given.DeepClone();
             int id = (int?)properties["sheetId"] ?? (fixedId >= 0 ? fixedId : book.NewId());
-            if (book.Sheets.Any(s => s.Id == id))
-                throw ApiException.BadRequest("A sheet with the id " + id + " already exists.");
             string title = (string)properties["title"];
             for (int n = book.Sheets.Count + 1; title == null; n++)
                 if (book.Sheets.All(s => s.Title != "Sheet" + n)) title = "Sheet" + n;
-            if (book.Sheets.Any(s => s.Title == title))
-                throw ApiException.BadRequest("A sheet with the name \"" + title + "\" already exists. Please enter another name.");
+            EnsureFree(book, id, title);
             properties["sheetId"] = id;
             properties["title"] = title;
             properties["sheetType"] = "GRID";
             int rows = (int?)properties.SelectToken("gridProperties.rowCount") ?? DefaultRows;
             int columns = (int?)properties.SelectToken("gridProperties.columnCount") ?? DefaultColumns;
             var sheet = new Sheet(properties, rows, columns);
-            int index = (int?)properties["index"] ?? book.Sheets.Count;
-            book.Sheets.Insert(Math.Max(0, Math.Min(index, book.Sheets.Count)), sheet);
-            book.Reindex();
+            Place(book, sheet, (int?)properties["index"] ?? book.Sheets.Count);
             return sheet;
         }
 
@@ -273,16 +261,13 @@ namespace SheetsApi
             Sheet source = book.SheetById(Int(body, "sourceSheetId"));
             Sheet copy = source.Clone();
             int id = (int?)body["newSheetId"] ?? book.NewId();
-            if (book.Sheets.Any(s => s.Id == id))
-                throw ApiException.BadRequest("A sheet with the id " + id + " already exists.");
             string title = (string)body["newSheetName"];
             for (int n = 1; title == null; n++)
             {
                 string candidate = "Copy of " + source.Title + (n > 1 ? " " + n : "");
                 if (book.Sheets.All(s => s.Title != candidate)) title = candidate;
             }
-            if (book.Sheets.Any(s => s.Title == title))
-                throw ApiException.BadRequest("A sheet with the name \"" + title + "\" already exists. Please enter another name.");
+            EnsureFree(book, id, title);
             copy.Properties["sheetId"] = id;
             copy.Properties["title"] = title;
             foreach (JToken range in copy.Merges) range["sheetId"] = id;
@@ -291,13 +276,27 @@ namespace SheetsApi
                     if ((int)p.Value == source.Id) p.Value = id;
             foreach (JObject chart in copy.Charts) chart["chartId"] = book.NewId();
             foreach (JObject banded in copy.BandedRanges) banded["bandedRangeId"] = book.NewId();
-            int index = (int?)body["insertSheetIndex"] ?? book.Sheets.IndexOf(source) + 1;
-            book.Sheets.Insert(Math.Max(0, Math.Min(index, book.Sheets.Count)), copy);
-            book.Reindex();
+            Place(book, copy, (int?)body["insertSheetIndex"] ?? book.Sheets.IndexOf(source) + 1);
             return copy;
         }
 
         // ----- helpers ---------------------------------------------------------
+
+        /// <summary>Refuses a sheet id or title that another sheet of the spreadsheet has.</summary>
+        private static void EnsureFree(Spreadsheet book, int? id, string title)
+        {
+            if (id != null && book.Sheets.Any(s => s.Id == id))
+                throw ApiException.BadRequest("A sheet with the id " + id + " already exists.");
+            if (title != null && book.Sheets.Any(s => s.Title == title))
+                throw ApiException.BadRequest("A sheet with the name \"" + title + "\" already exists. Please enter another name.");
+        }
+
+        /// <summary>Puts the sheet at the index (kept within the tabs) and renumbers every tab.</summary>
+        private static void Place(Spreadsheet book, Sheet sheet, int index)
+        {
+            book.Sheets.Insert(Math.Max(0, Math.Min(index, book.Sheets.Count)), sheet);
+            book.Reindex();
+        }
 
         private static JObject Reply(string kind, string key, JToken value)
         {
@@ -386,9 +385,8 @@ namespace SheetsApi
         private static void SetBorder(Sheet sheet, int r, int c, string side, JToken border)
         {
             if (border == null) return;
-            var format = sheet.Cell(r, c)["userEnteredFormat"] as JObject ?? (JObject)(sheet.Cells[r][c]["userEnteredFormat"] = new JObject());
-            var borders = format["borders"] as JObject ?? (JObject)(format["borders"] = new JObject());
-            borders[side] = border.DeepClone();
+            FieldMask.Apply(sheet.Cell(r, c), new JObject { ["userEnteredFormat"] = new JObject { ["borders"] = new JObject { [side] = border } } },
+                "userEnteredFormat.borders." + side);
         }
 
         private static void Insert(Sheet sheet, bool rows, int at)
@@ -414,15 +412,11 @@ namespace SheetsApi
             foreach (var row in sheet.Cells) row.RemoveAt(at);
         }
 
-        private static void Move<T>(List<T> items, List<JObject> meta, int start, int end, int at)
+        private static void Move<T>(List<T> items, int start, int end, int at)
         {
-            if (items != null)
-            {
-                var moved = items.GetRange(start, end - start);
-                items.RemoveRange(start, end - start);
-                items.InsertRange(at, moved);
-            }
-            if (meta != null) Move<JObject>(meta, null, start, end, at);
+            var moved = items.GetRange(start, end - start);
+            items.RemoveRange(start, end - start);
+            items.InsertRange(at, moved);
         }
     }
 }
