@@ -231,9 +231,9 @@ namespace SheetsConnect
         public static List<string> BuildMergeCellsList(IList<int> sheetIds, IList<int> startRows, IList<int> endRows,
                                                        IList<int> startColumns, IList<int> endColumns, IList<string> mergeTypes)
         {
-            // mergeTypes does not count toward the length. Missing entries in shorter lists are
-            // filled per index: sheet 0, start 0, end 1, MERGE_ALL. So a single list of three
-            // start rows gives three one-cell merges.
+            // mergeTypes does not count toward the length. A shorter list reuses its last entry; a
+            // missing list gives sheet 0, start 0, end start + 1, MERGE_ALL. So a single list of
+            // three start rows gives three one-cell merges.
             int count = MaxCount(sheetIds == null ? (int?)null : sheetIds.Count,
                                  startRows == null ? (int?)null : startRows.Count,
                                  endRows == null ? (int?)null : endRows.Count,
@@ -244,9 +244,9 @@ namespace SheetsConnect
                 json.Add(BuildMergeCells(
                     SharedBatchBuilders.At(sheetIds, i, 0),
                     SharedBatchBuilders.At(startRows, i, 0),
-                    SharedBatchBuilders.At(endRows, i, 1),
+                    SharedBatchBuilders.At(endRows, i, SharedBatchBuilders.At(startRows, i, 0) + 1),
                     SharedBatchBuilders.At(startColumns, i, 0),
-                    SharedBatchBuilders.At(endColumns, i, 1),
+                    SharedBatchBuilders.At(endColumns, i, SharedBatchBuilders.At(startColumns, i, 0) + 1),
                     SharedBatchBuilders.At(mergeTypes, i, "MERGE_ALL")));
             return json;
         }
@@ -275,9 +275,9 @@ namespace SheetsConnect
                 json.Add(BuildUnmergeCells(
                     SharedBatchBuilders.At(sheetIds, i, 0),
                     SharedBatchBuilders.At(startRows, i, 0),
-                    SharedBatchBuilders.At(endRows, i, 1),
+                    SharedBatchBuilders.At(endRows, i, SharedBatchBuilders.At(startRows, i, 0) + 1),
                     SharedBatchBuilders.At(startColumns, i, 0),
-                    SharedBatchBuilders.At(endColumns, i, 1)));
+                    SharedBatchBuilders.At(endColumns, i, SharedBatchBuilders.At(startColumns, i, 0) + 1)));
             return json;
         }
 

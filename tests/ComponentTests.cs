@@ -180,6 +180,10 @@ namespace SheetsConnect.Tests
 
             var unmerge = Host.Run(new UnmergeCellsJsonComponent(), ("EC", 4));
             Assert.Equal(4, (int)Host.Json(unmerge, "RQ")["unmergeCells"]["range"]["endColumnIndex"]);
+
+            // With no end lists, each start gives a one-cell merge.
+            var oneCell = CellBuilders.BuildMergeCellsList(null, new[] { 0, 3 }, null, null, null, null);
+            Assert.Equal(4, (int)JObject.Parse(oneCell[1])["mergeCells"]["range"]["endRowIndex"]);
         }
 
         [Fact]
