@@ -104,7 +104,7 @@ namespace SheetsConnect
                                                                startColumn + 1, startColumn + 2);
                 spec["pieChart"] = new JObject
                 {
-                    ["legend"] = new JObject { ["position"] = legend ?? "RIGHT_LEGEND" },
+                    ["legendPosition"] = legend ?? "RIGHT_LEGEND",
                     ["domain"] = new JObject
                     {
                         ["sourceRange"] = new JObject { ["sources"] = new JArray(domain) }

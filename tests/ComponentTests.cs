@@ -200,6 +200,9 @@ namespace SheetsConnect.Tests
             Assert.Equal(22, (int)chart["series"][1]["series"]["sourceRange"]["sources"][0]["startColumnIndex"]);
             Assert.NotNull(chart["series"][0]["color"]);
             Assert.Null(chart["series"][1]["color"]);
+
+            var pie = Host.Run(new AddChartJsonComponent(), ("V1", new[] { "a" }), ("V2{0}", new[] { "1" }), ("CT", "PIE"), ("LG", "LEFT"));
+            Assert.Equal("LEFT_LEGEND", (string)Host.Json(pie, "RQ", 1)["addChart"]["chart"]["spec"]["pieChart"]["legendPosition"]);
         }
 
         [Fact]
