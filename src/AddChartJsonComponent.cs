@@ -94,9 +94,10 @@ namespace SheetsConnect
                     // string, so each branch keeps its length.
                     branch.Add((item as GH_String)?.Value ?? item?.ToString() ?? "");
                 }
-                // Empty branches are dropped, so they never become empty series or shift later
-                // series colours.
+                // Empty branches are dropped with their colour, so they never become empty series
+                // or shift later series colours.
                 if (branch.Count > 0) value2.Add(branch);
+                else if (value2.Count < colors.Count) colors.RemoveAt(value2.Count);
             }
 
             if (value1.Count == 0)
