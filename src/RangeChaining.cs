@@ -68,9 +68,9 @@ namespace SheetsConnect
                 // inputs.
                 if (component.Params.Input[i].SourceCount > 0)
                 {
-                    // Blank level only informs; the first wired range input is enough, so the loop
+                    // A remark only informs; the first wired range input is enough, so the loop
                     // breaks after one message.
-                    component.AddRuntimeMessage(GH_RuntimeMessageLevel.Blank,
+                    component.AddRuntimeMessage(GH_RuntimeMessageLevel.Remark,
                         "Range inputs are ignored while Request JSON is connected — the "
                         + "range(s) come from the incoming requests.");
                     break;

@@ -52,7 +52,7 @@ namespace SheetsConnect.Tests
             Assert.Equal(write, output[0]);
             var range = JObject.Parse(output[1])["repeatCell"]["range"];
             Assert.Equal(new[] { 4, 5, 0, 3 }, new[] { "startRowIndex", "endRowIndex", "startColumnIndex", "endColumnIndex" }.Select(k => (int)range[k]));
-            Assert.Single(Host.Messages(bold, GH_RuntimeMessageLevel.Blank));
+            Assert.Single(Host.Messages(bold, GH_RuntimeMessageLevel.Remark));
         }
 
         [Fact]
