@@ -50,8 +50,10 @@ namespace SheetsConnect
                     JObject obj = JObject.Parse(response);
                     if (obj["error"] != null)
                     {
-                        // If "error" has no message, the text falls back to "Unknown error".
-                        message = obj["error"]?["message"]?.ToString() ?? "Unknown error";
+                        // A plain-string error is the message itself; an error object without a
+                        // message falls back to "Unknown error".
+                        message = obj["error"].Type == JTokenType.String ? obj["error"].ToString()
+                            : obj["error"]?["message"]?.ToString() ?? "Unknown error";
                     }
                     else
                     {
