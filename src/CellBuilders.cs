@@ -244,9 +244,9 @@ namespace SheetsConnect
                 json.Add(BuildMergeCells(
                     SharedBatchBuilders.At(sheetIds, i, 0),
                     SharedBatchBuilders.At(startRows, i, 0),
-                    SharedBatchBuilders.At(endRows, i, SharedBatchBuilders.At(startRows, i, 0) + 1),
+                    SharedBatchBuilders.EndAt(endRows, startRows, i),
                     SharedBatchBuilders.At(startColumns, i, 0),
-                    SharedBatchBuilders.At(endColumns, i, SharedBatchBuilders.At(startColumns, i, 0) + 1),
+                    SharedBatchBuilders.EndAt(endColumns, startColumns, i),
                     SharedBatchBuilders.At(mergeTypes, i, "MERGE_ALL")));
             return json;
         }
@@ -275,9 +275,9 @@ namespace SheetsConnect
                 json.Add(BuildUnmergeCells(
                     SharedBatchBuilders.At(sheetIds, i, 0),
                     SharedBatchBuilders.At(startRows, i, 0),
-                    SharedBatchBuilders.At(endRows, i, SharedBatchBuilders.At(startRows, i, 0) + 1),
+                    SharedBatchBuilders.EndAt(endRows, startRows, i),
                     SharedBatchBuilders.At(startColumns, i, 0),
-                    SharedBatchBuilders.At(endColumns, i, SharedBatchBuilders.At(startColumns, i, 0) + 1)));
+                    SharedBatchBuilders.EndAt(endColumns, startColumns, i)));
             return json;
         }
 

@@ -75,8 +75,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildBackgroundColor(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1), At(colors, i, "")));
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i), At(colors, i, "")));
             return result;
         }
 
@@ -107,8 +107,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildTextColor(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1), At(colors, i, "")));
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i), At(colors, i, "")));
             return result;
         }
 
@@ -138,8 +138,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildBold(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1), At(boldValues, i, true)));
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i), At(boldValues, i, true)));
             return result;
         }
 
@@ -169,8 +169,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildFontSize(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1), At(fontSizes, i, 10)));
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i), At(fontSizes, i, 10)));
             return result;
         }
 
@@ -201,8 +201,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildFontType(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1), At(fontFamilies, i, "Arial")));
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i), At(fontFamilies, i, "Arial")));
             return result;
         }
 
@@ -233,8 +233,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildHorizontalAlignment(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1), At(alignments, i, "LEFT")));
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i), At(alignments, i, "LEFT")));
             return result;
         }
 
@@ -287,8 +287,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildBorders(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1),
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i),
                     At(borderStyles, i, "SOLID"), At(colors, i, "#000000")));
             return result;
         }
@@ -344,8 +344,8 @@ namespace SheetsConnect
             var result = new List<string>();
             for (int i = 0; i < n; i++)
                 result.Add(BuildBanding(
-                    At(sheetIds, i, 0), At(startRows, i, 0), At(endRows, i, At(startRows, i, 0) + 1),
-                    At(startColumns, i, 0), At(endColumns, i, At(startColumns, i, 0) + 1),
+                    At(sheetIds, i, 0), At(startRows, i, 0), EndAt(endRows, startRows, i),
+                    At(startColumns, i, 0), EndAt(endColumns, startColumns, i),
                     At(firstBandColors, i, "#F3F3F3"),
                     At(secondBandColors, i, "#FFFFFF"),
                     At(headerColors, i, "")));

@@ -21,10 +21,8 @@ namespace SheetsConnect
                     ["name"] = names[i] ?? "",
                     ["range"] = SharedBatchBuilders.GridRange(
                         SharedBatchBuilders.At(sheetIds, i, 0),
-                        SharedBatchBuilders.At(startRows, i, 0),
-                        SharedBatchBuilders.At(endRows, i, SharedBatchBuilders.At(startRows, i, 0) + 1),
-                        SharedBatchBuilders.At(startColumns, i, 0),
-                        SharedBatchBuilders.At(endColumns, i, SharedBatchBuilders.At(startColumns, i, 0) + 1))
+                        SharedBatchBuilders.At(startRows, i, 0), SharedBatchBuilders.EndAt(endRows, startRows, i),
+                        SharedBatchBuilders.At(startColumns, i, 0), SharedBatchBuilders.EndAt(endColumns, startColumns, i))
                 };
                 requests.Add(SharedBatchBuilders.Wrap("addNamedRange", new JObject { ["namedRange"] = namedRange }));
             }

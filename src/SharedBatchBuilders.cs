@@ -56,6 +56,13 @@ namespace SheetsConnect
             return index < list.Count ? list[index] : list[list.Count - 1];
         }
 
+        /// <summary>An exclusive end index by the parallel-list rule; with no end list, the start at
+        /// that index + 1, so each start alone makes a one-row or one-column range.</summary>
+        public static int EndAt(IList<int> ends, IList<int> starts, int index)
+        {
+            return At(ends, index, At(starts, index, 0) + 1);
+        }
+
         /// <summary>A fields mask: the field paths joined by commas.</summary>
         public static string JoinFields(IEnumerable<string> fields)
         {
