@@ -125,13 +125,13 @@ namespace SheetsConnect
                 // empty.
                 for (int c = startColumn + 1; c < endColumn; c++)
                 {
-                    JObject onceSource = SharedBatchBuilders.GridRange(dataSheetId, startRow, endRow,
-                                                                      c, c + 1);
+                    JObject seriesSource = SharedBatchBuilders.GridRange(dataSheetId, startRow, endRow,
+                                                                        c, c + 1);
                     JObject seriesEntry = new JObject
                     {
                         ["series"] = new JObject
                         {
-                            ["sourceRange"] = new JObject { ["sources"] = new JArray(onceSource) }
+                            ["sourceRange"] = new JObject { ["sources"] = new JArray(seriesSource) }
                         }
                     };
                     // Colors are matched by position among the plotted columns, so seriesColors[0]
@@ -147,10 +147,10 @@ namespace SheetsConnect
                 }
                 // A blank chart type falls back to COLUMN; any other value is trimmed and
                 // uppercased and passed on unchecked, so an unknown type reaches the API as given.
-                string idChartType = string.IsNullOrWhiteSpace(chartType) ? "COLUMN" : chartType.Trim().ToUpperInvariant();
+                string basicChartType = string.IsNullOrWhiteSpace(chartType) ? "COLUMN" : chartType.Trim().ToUpperInvariant();
                 JObject basicChart = new JObject
                 {
-                    ["chartType"] = idChartType,
+                    ["chartType"] = basicChartType,
                     ["legendPosition"] = legend ?? "BOTTOM_LEGEND",
                     ["domains"] = new JArray(new JObject
                     {
@@ -167,7 +167,7 @@ namespace SheetsConnect
                 // Axis titles are axes entries; BAR charts swap the axes (the
                 // category list runs up the left, so the XAxisLabel names the
                 // left axis).
-                bool bar = idChartType == "BAR";
+                bool bar = basicChartType == "BAR";
                 // For BAR the category labels sit on the left axis, so the X label goes to
                 // LEFT_AXIS and the Y label to BOTTOM_AXIS; every other basic type maps them the
                 // other way round.
