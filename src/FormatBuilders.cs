@@ -49,7 +49,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  1  BuildBackgroundColor
+        //  BuildBackgroundColor
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildBackgroundColor(
@@ -81,7 +81,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  2  BuildTextColor
+        //  BuildTextColor
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildTextColor(
@@ -113,7 +113,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  3  BuildBold
+        //  BuildBold
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildBold(
@@ -144,7 +144,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  4  BuildFontSize
+        //  BuildFontSize
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildFontSize(
@@ -175,7 +175,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  5  BuildFontType
+        //  BuildFontType
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildFontType(
@@ -207,7 +207,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  6  BuildHorizontalAlignment
+        //  BuildHorizontalAlignment
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildHorizontalAlignment(
@@ -239,7 +239,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  7  BuildBorders
+        //  BuildBorders
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildBorders(
@@ -294,7 +294,7 @@ namespace SheetsConnect
         }
 
         // ═══════════════════════════════════════════════════════════════════
-        //  8  BuildBanding  (alternating row colours)
+        //  BuildBanding  (alternating row colours)
         // ═══════════════════════════════════════════════════════════════════
 
         public static string BuildBanding(
