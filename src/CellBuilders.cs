@@ -234,11 +234,11 @@ namespace SheetsConnect
             // mergeTypes does not count toward the length. A shorter list reuses its last entry; a
             // missing list gives sheet 0, start 0, end start + 1, MERGE_ALL. So a single list of
             // three start rows gives three one-cell merges.
-            int count = MaxCount(sheetIds == null ? (int?)null : sheetIds.Count,
-                                 startRows == null ? (int?)null : startRows.Count,
-                                 endRows == null ? (int?)null : endRows.Count,
-                                 startColumns == null ? (int?)null : startColumns.Count,
-                                 endColumns == null ? (int?)null : endColumns.Count);
+            int count = MaxCount(sheetIds?.Count,
+                                 startRows?.Count,
+                                 endRows?.Count,
+                                 startColumns?.Count,
+                                 endColumns?.Count);
             var json = new List<string>();
             for (int i = 0; i < count; i++)
                 json.Add(BuildMergeCells(
@@ -265,11 +265,11 @@ namespace SheetsConnect
                                                          IList<int> startColumns, IList<int> endColumns)
         {
             // Same length and default rules as BuildMergeCellsList, without a merge type.
-            int count = MaxCount(sheetIds == null ? (int?)null : sheetIds.Count,
-                                 startRows == null ? (int?)null : startRows.Count,
-                                 endRows == null ? (int?)null : endRows.Count,
-                                 startColumns == null ? (int?)null : startColumns.Count,
-                                 endColumns == null ? (int?)null : endColumns.Count);
+            int count = MaxCount(sheetIds?.Count,
+                                 startRows?.Count,
+                                 endRows?.Count,
+                                 startColumns?.Count,
+                                 endColumns?.Count);
             var json = new List<string>();
             for (int i = 0; i < count; i++)
                 json.Add(BuildUnmergeCells(

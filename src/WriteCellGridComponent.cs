@@ -109,7 +109,7 @@ namespace SheetsConnect
                     var s = item as GH_String;
                     // Null items become empty strings, and items that are not strings fall back to
                     // ToString, so rows keep their length.
-                    row.Add((object)s != null ? s.Value : (item != null ? item.ToString() : ""));
+                    row.Add(s != null ? s.Value : (item != null ? item.ToString() : ""));
                 }
                 grid.Add(row);
             }
