@@ -97,21 +97,17 @@ namespace SheetsConnect
       SheetsConnectClient client = new SheetsConnectClient(accessToken);
 
       // Blocks the solver thread until the batch call returns.
-      var result = client
+      var (success, rawResponse, error) = client
         .BatchUpdateSpreadsheetAsync(spreadsheetId, combined)
         .GetAwaiter()
         .GetResult();
 
-      bool success = result.Item1;
-      string rawResponse = result.Item2;
-      string debug = result.Item3;
-
       // Replies stay unset on failure; Status and Response report it instead.
       if (!success)
       {
-        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, debug);
+        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, error);
         DA.SetData("Status", "Failed");
-        DA.SetData("Response", debug);
+        DA.SetData("Response", error);
         return;
       }
 

@@ -86,21 +86,17 @@ namespace SheetsConnect
       SheetsConnectClient client = new SheetsConnectClient(accessToken);
 
       // Synchronous wait on the create call; the solver thread is blocked until it returns.
-      var result = client
+      var (success, rawResponse, error) = client
         .CreateSpreadsheetAsync(spreadsheetJson)
         .GetAwaiter()
         .GetResult();
 
-      bool success = result.Item1;
-      string rawResponse = result.Item2;
-      string debug = result.Item3;
-
       // No Spreadsheet ID is output on failure, so anything wired to it receives nothing.
       if (!success)
       {
-        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, debug);
+        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, error);
         DA.SetData("Status", "Failed");
-        DA.SetData("Response", debug);
+        DA.SetData("Response", error);
         return;
       }
 

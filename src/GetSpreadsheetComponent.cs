@@ -75,22 +75,18 @@ namespace SheetsConnect
 
       // The field mask limits the response to the ids and titles the parsers read; the names and
       // ids both come from sheets.properties, which keeps the two lists aligned.
-      var result = client
+      var (success, rawResponse, error) = client
         .GetSpreadsheetAsync(
           spreadsheetId,
           "spreadsheetId,properties.title,sheets.properties.title,sheets.properties.sheetId")
         .GetAwaiter()
         .GetResult();
 
-      bool success = result.Item1;
-      string rawResponse = result.Item2;
-      string debug = result.Item3;
-
-      // Neither list is set on failure; the debug text goes to Response.
+      // Neither list is set on failure; the error text goes to Response.
       if (!success)
       {
-        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, debug);
-        DA.SetData("Response", debug);
+        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, error);
+        DA.SetData("Response", error);
         return;
       }
 

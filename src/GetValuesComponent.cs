@@ -96,21 +96,17 @@ namespace SheetsConnect
 
       // Blocks the solver thread until the request finishes; the canvas is unresponsive for the
       // duration of the call.
-      var result = client
+      var (success, rawResponse, error) = client
         .GetValuesAsync(spreadsheetId, range, majorDimension, renderOption)
         .GetAwaiter()
         .GetResult();
 
-      bool success = result.Item1;
-      string rawResponse = result.Item2;
-      string debug = result.Item3;
-
-      // On failure the Values output is left unset and the debug text is routed to Response so it
+      // On failure the Values output is left unset and the error text is routed to Response so it
       // can be inspected on the canvas.
       if (!success)
       {
-        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, debug);
-        DA.SetData("Response", debug);
+        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, error);
+        DA.SetData("Response", error);
         return;
       }
 
