@@ -98,7 +98,7 @@ namespace SheetsConnect
                 var bColor = SharedBatchBuilders.ParseColor(borderColor);
                 // Each side gets its own copy of the color, so the four border objects share no
                 // JToken.
-                JObject Side() => new JObject { ["style"] = bStyle, ["color"] = (JObject)bColor.DeepClone() };
+                JObject Side() => new JObject { ["style"] = bStyle, ["color"] = bColor.DeepClone() };
                 format["borders"] = new JObject
                 {
                     ["top"] = Side(), ["bottom"] = Side(), ["left"] = Side(), ["right"] = Side()

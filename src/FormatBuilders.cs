@@ -259,7 +259,7 @@ namespace SheetsConnect
             JObject Side() => new JObject
             {
                 ["style"] = style,
-                ["color"] = (JObject)color.DeepClone()
+                ["color"] = color.DeepClone()
             };
 
             // Only the four outer edges are set. Inner lines between cells are left out, so their

@@ -53,7 +53,7 @@ namespace SheetsConnect
             // Hidden is sent only when a wire feeds input 5, so an unwired toggle leaves the
             // sheet's hidden state untouched instead of forcing it to false. Pixel Size has no
             // such check and always passes its value, with -1 as the default.
-            bool? hiddenSet = Params.Input[5].SourceCount > 0 ? (bool?)hidden : null;
+            bool? hiddenSet = Params.Input[5].SourceCount > 0 ? hidden : null;
             string json = DimensionBuilders.BuildUpdateDimensionProperties(
               sheetId, dimension, startIndex, endIndex, pixelSize, hiddenSet);
             DA.SetData(0, json);

@@ -87,7 +87,7 @@ namespace SheetsConnect
       // A boolean input always yields a value through its default, so wiring is the only way to
       // tell "set false" from "not given". Unwired Hidden passes null so the flag is left out of
       // the request.
-      bool? hiddenOverride = Params.Input[3].SourceCount > 0 ? hidden : (bool?)null;
+      bool? hiddenOverride = Params.Input[3].SourceCount > 0 ? hidden : null;
 
       string request = SheetsConnect.SheetBuilders.BuildUpdateSheetProperties(
         sheetId,
